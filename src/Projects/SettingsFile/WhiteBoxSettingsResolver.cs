@@ -1,0 +1,33 @@
+/*
+ * Derives the source-code analysis switches of the project-settings model from the file's
+ * scan-module list. Each switch is set only when its module is listed. A null file or null list
+ * returns a new model with every switch left at its default.
+ */
+using System;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using AI.Domain.SettingsFile;
+using AI.Enterprise.Models.ProjectWizard;
+using AI.Enterprise.Models.ProjectWizard.ProjectSettingsModelItems;
+using AutoMapper;
+
+namespace AI.Enterprise.Mappings.Projects.SettingsFile;
+
+internal class WhiteBoxSettingsResolver : IValueResolver<AiprojSettingsFile, ProjectSettingsUpdatedModel, WhiteBoxSettingsModel>
+{
+	public WhiteBoxSettingsModel Resolve(AiprojSettingsFile source, ProjectSettingsUpdatedModel destination, WhiteBoxSettingsModel member, ResolutionContext context)
+	{
+		WhiteBoxSettingsModel whiteBoxSettingsModel = new WhiteBoxSettingsModel();
+		if (source?.ScanModules != null)
+		{
+			whiteBoxSettingsModel.SearchForVulnerableSourceCodeEnabled = source.ScanModules.Contains(AI.Domain.ScanSettings.Enums.ScanModuleType.Code);
+			whiteBoxSettingsModel.PatternMatchingEnabled = source.ScanModules.Contains(AI.Domain.ScanSettings.Enums.ScanModuleType.SecurityMisconfigurations);
+			// Modules map exactly as written here: OralceJava to data flow, Components to
+			// configuration flaws and HiddenFileCheck to vulnerable components.
+			whiteBoxSettingsModel.DataFlowAnalysisEnabled = source.ScanModules.Contains(AI.Domain.ScanSettings.Enums.ScanModuleType.OralceJava);
+			whiteBoxSettingsModel.SearchForConfigurationFlawsEnabled = source.ScanModules.Contains(AI.Domain.ScanSettings.Enums.ScanModuleType.Components);
+			whiteBoxSettingsModel.SearchForVulnerableComponentsEnabled = source.ScanModules.Contains(AI.Domain.ScanSettings.Enums.ScanModuleType.HiddenFileCheck);
+		}
+		return whiteBoxSettingsModel;
+	}
+}
