@@ -8,7 +8,6 @@
  */
 using AI.Domain.ExternalAuth;
 using AI.Domain.ExternalAuth.Enums;
-using AI.Enterprise.Contracts.Extensions;
 using AI.Enterprise.Contracts.ServicesSettings.ExternalAuth;
 using AI.Enterprise.Contracts.ServicesSettings.ExternalAuth.Constants;
 using AI.Enterprise.Models.ExternalAuth;
