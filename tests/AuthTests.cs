@@ -4,6 +4,8 @@ using AI.Domain.ExternalAuth;
 using AI.Domain.Initiator;
 using AI.Domain.Permission;
 using AI.Domain.User;
+using AI.Domain.ExternalAuth.Enums;
+using AI.Enterprise.Contracts.ServicesSettings.ExternalAuth;
 using AI.Enterprise.Models.AccessToken;
 using AI.Enterprise.Models.ExternalAuth;
 using AI.Enterprise.Models.Initiator;
@@ -125,5 +127,104 @@ public class AuthProviderMappingProfileTests
 
         Assert.Equal((id, providerId, model.UserId), (user.Id, user.AuthProviderId, user.UserId));
         Assert.Equal((id, providerId, model.UserId), (role.Id, role.AuthProviderId, role.RoleId));
+    }
+}
+
+public class AuthProviderSettingsMappingProfileTests
+{
+    private static readonly string[] Algorithms =
+    [
+        "http://www.w3.org/2000/09/xmldsig#rsa-sha1", "http://www.w3.org/2001/04/xmldsig-more#rsa-sha256",
+        "http://www.w3.org/2001/04/xmldsig-more#rsa-sha512", "http://www.w3.org/2000/09/xmldsig#dsa-sha1",
+    ];
+
+    private static readonly string[] NameIdFormats =
+        ["unspecified", "persistent", "transient", "emailAddress"];
+
+    private static AuthProviderConfigurationSettings Stored(AuthProviderScheme scheme, object settings) =>
+        new() { Id = Guid.NewGuid(), Name = scheme.ToString(), Scheme = scheme, Enabled = true, Settings = settings };
+
+    [Fact]
+    public void Each_scheme_goes_from_configuration_to_model_and_back_with_only_its_settings()
+    {
+        var certificate = Convert.ToBase64String([1, 2, 3]);
+        AuthProviderConfigurationSettings[] stored =
+        [
+            Stored(AuthProviderScheme.Ldap, new LdapConfigurationSettings { Host = "ldap.corp" }),
+            Stored(AuthProviderScheme.Saml2, new Saml2ConfigurationSettings
+            {
+                EntityId = "corp", SigningCertificateFile = certificate, SignatureAlgorithm = Algorithms[1],
+                NameIdPolicy = "urn:oasis:names:tc:SAML:2.0:nameid-format:emailAddress",
+            }),
+            Stored(AuthProviderScheme.OpenId, new OpenIdConfigurationSettings { ClientId = "app", ResponseMode = "form_post", ResponseType = "code id_token" }),
+        ];
+
+        var providers = All.Map<AuthProvider[]>(stored);
+        var models = All.Map<AuthProviderSettingsModel[]>(providers);
+        var back = All.Map<AuthProviderConfigurationSettings[]>(All.Map<AuthProvider[]>(models));
+
+        Assert.Equal(("ldap.corp", null, null), (models[0].LdapSettings?.Host, models[0].Saml2Settings, models[0].OpenIdSettings));
+        Assert.Equal((Saml2SignatureAlgorithm.RsaSha256, Saml2NameIdPolicy.EmailAddress), (models[1].Saml2Settings!.SignatureAlgorithm, models[1].Saml2Settings!.NameIdPolicy));
+        Assert.Equal<byte>([1, 2, 3], ((Saml2Settings)providers[1].Settings!).SigningCertificateFile!);
+        Assert.Null(models[1].LdapSettings);
+        Assert.Equal((OpenIdResponseMode.FormPost, OpenIdResponseType.CodeIdToken), (models[2].OpenIdSettings!.ResponseMode, models[2].OpenIdSettings!.ResponseType));
+        Assert.Equal(stored.Select(x => (x.Name, x.Scheme, x.Enabled)), back.Select(x => (x.Name, x.Scheme, x.Enabled)));
+        Assert.Equal("ldap.corp", ((LdapConfigurationSettings)back[0].Settings!).Host);
+        Assert.Equal((Algorithms[1], "urn:oasis:names:tc:SAML:2.0:nameid-format:emailAddress"),
+            (((Saml2ConfigurationSettings)back[1].Settings!).SignatureAlgorithm, ((Saml2ConfigurationSettings)back[1].Settings!).NameIdPolicy));
+        Assert.Equal(("form_post", "code id_token"), (((OpenIdConfigurationSettings)back[2].Settings!).ResponseMode, ((OpenIdConfigurationSettings)back[2].Settings!).ResponseType));
+    }
+
+    [Fact]
+    public void User_and_role_mappings_are_carried_to_the_model()
+    {
+        var provider = new AuthProvider
+        {
+            Scheme = AuthProviderScheme.Ldap, Settings = new LdapSettings(),
+            UserMappings = [new UserMapping { UserId = Guid.NewGuid() }, new UserMapping { UserId = Guid.NewGuid() }],
+            RoleMappings = [new RoleMapping { RoleId = Guid.NewGuid() }],
+        };
+
+        var model = All.Map<AuthProviderSettingsModel>(provider);
+
+        Assert.Equal(provider.UserMappings.Select(x => x.UserId), model.UserMappings!.Select(x => x.UserId));
+        Assert.Equal(provider.RoleMappings.Single().RoleId, model.RoleMappings!.Single().RoleId);
+    }
+
+    [Fact]
+    public void Saml2_certificates_go_through_base64_and_null_stays_null()
+    {
+        var stored = new Saml2ConfigurationSettings { SigningCertificateFile = "AQID", NameIdPolicy = "urn:oasis:names:tc:SAML:2.0:nameid-format:unspecified" };
+
+        var settings = All.Map<Saml2Settings>(stored);
+        var back = All.Map<Saml2ConfigurationSettings>(settings);
+
+        Assert.Equal<byte>([1, 2, 3], settings.SigningCertificateFile!);
+        Assert.Equal(("AQID", null, null), (back.SigningCertificateFile, back.SignatureValidationCertificateFile, back.SignatureAlgorithm));
+        Assert.Null(settings.SignatureValidationCertificateFile);
+        stored.SignatureValidationCertificateFile = "not base64!";
+        Throws<FormatException>(() => All.Map<Saml2Settings>(stored));
+    }
+
+    [Fact]
+    public void Signature_algorithms_and_name_id_formats_map_both_ways_and_unknown_ones_throw()
+    {
+        for (var i = 0; i < 4; i++)
+        {
+            var stored = new Saml2ConfigurationSettings
+            {
+                SignatureAlgorithm = Algorithms[i], NameIdPolicy = "urn:oasis:names:tc:SAML:2.0:nameid-format:" + NameIdFormats[i],
+            };
+
+            var model = All.Map<Saml2SettingsModel>(stored);
+            var back = All.Map<Saml2ConfigurationSettings>(All.Map<Saml2Settings>(model));
+
+            Assert.Equal(((Saml2SignatureAlgorithm)i, (Saml2NameIdPolicy)i), (model.SignatureAlgorithm, model.NameIdPolicy));
+            Assert.Equal((stored.SignatureAlgorithm, stored.NameIdPolicy), (back.SignatureAlgorithm, back.NameIdPolicy));
+        }
+
+        Throws<ArgumentOutOfRangeException>(() => All.Map<Saml2Settings>(new Saml2ConfigurationSettings { SignatureAlgorithm = "rsa-md5", NameIdPolicy = "urn:oasis:names:tc:SAML:2.0:nameid-format:transient" }));
+        Throws<ArgumentOutOfRangeException>(() => All.Map<Saml2SettingsModel>(new Saml2ConfigurationSettings { NameIdPolicy = "urn:oasis:names:tc:SAML:2.0:nameid-format:emailaddress" }));
+        Throws<ArgumentOutOfRangeException>(() => All.Map<OpenIdSettings>(new OpenIdConfigurationSettings { ResponseMode = "query", ResponseType = "token" }));
     }
 }

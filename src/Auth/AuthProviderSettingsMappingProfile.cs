@@ -19,6 +19,8 @@ public class AuthProviderSettingsMappingProfile : Profile
 {
 	public AuthProviderSettingsMappingProfile()
 	{
+		AllowNullCollections = true;
+
 		CreateMap<LdapConfigurationSettings, LdapSettings>()
 			.ReverseMap();
 
