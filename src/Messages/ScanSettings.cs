@@ -14,7 +14,13 @@ using Messages.DataContracts.ScanSettings.PmTaint;
 
 namespace Messages.DataContracts.ScanSettings
 {
-    public class ScanSettings : IScanSettings, ICommonSettings, IPmTaintSettings, IBlackBoxSettings, IJavaSettings, ICSharpSettings
+    /// <remarks>
+    /// IScanSettings is listed after IBlackBoxSettings: AutoMapper looks a map up by the
+    /// destination object's type and then its interfaces in this order, and the converter from
+    /// the dynamic-scan model maps onto this object as IBlackBoxSettings, which must not resolve
+    /// to the converter's own model-to-IScanSettings map.
+    /// </remarks>
+    public class ScanSettings : ICommonSettings, IPmTaintSettings, IBlackBoxSettings, IJavaSettings, ICSharpSettings, IScanSettings
     {
         public ICommonSettings Common => this;
         public IPmTaintSettings PmTaint => this;
