@@ -61,6 +61,7 @@ public class ScanSettingsMappingProfileTests
         Assert.Equal(["https://shop/api", "https://shop/app"], blackBox.WhiteListedAddresses!.Select(x => x.Address));
         Assert.Equal((ScanAppType.TaintAnalysis | ScanAppType.DynamicCodeAnalysis, true, true, "dev@shop,sec@shop"),
             (back.ScanAppType, back.UseTaintAnalysis, back.UsePmAnalysis, back.ReportMailSenderParameters!.EmailRecipients));
+        Assert.Equal(("shop", "-Xmx2g", "https://shop", "admin", "proxy"), (back.Name, back.JavaParameters, back.Site, back.Authentication!.AuthItem!.Credentials.Login.Value, back.ProxySettings!.Host));
     }
 
     [Fact]
