@@ -58,9 +58,9 @@ public class AiprojSettingsFileMapperProfileTests
 
         Assert.Equal((new Version(1, 1), ProgrammingLanguageGroup.Java, "-Xmx2g", (DotNetSettingsFile?)null), (back.Version, back.ProgrammingLanguage, back.JavaSettings!.Parameters, back.DotNetSettings));
         Assert.Equal(file.ScanModules, back.ScanModules);
-        Assert.Equal(file.MailingProjectSettings.EmailRecipients, back.MailingProjectSettings!.EmailRecipients);
+        Assert.Equal(file.MailingProjectSettings!.EmailRecipients, back.MailingProjectSettings!.EmailRecipients);
         Assert.Equal(("https://shop", "admin", "secret", "proxy", 8080), (back.BlackBoxSettings!.Site, back.BlackBoxSettings.Authentication!.Form!.Login, back.BlackBoxSettings.Authentication.Form.Password, back.BlackBoxSettings.ProxySettings!.Host, back.BlackBoxSettings.ProxySettings.Port!.Value));
-        Assert.Equal(file.BlackBoxSettings.AdditionalHttpHeaders.Select(x => (x.Key, x.Value)), back.BlackBoxSettings.AdditionalHttpHeaders!.Select(x => (x.Key, x.Value)));
+        Assert.Equal(file.BlackBoxSettings!.AdditionalHttpHeaders!.Select(x => (x.Key, x.Value)), back.BlackBoxSettings.AdditionalHttpHeaders!.Select(x => (x.Key, x.Value)));
         Assert.Equal(["https://shop/api", "https://shop/app"], back.BlackBoxSettings.WhiteListedAddresses!.Select(x => x.Address));
     }
 
