@@ -16,21 +16,21 @@ namespace Security.Tests;
 
 public class ScanSettingsMappingProfileTests
 {
-    internal static BlackBoxAuthentication Login(AuthType type, string? login = "admin", string? test = " https://shop/check ") => new()
+    private static BlackBoxAuthentication Login(AuthType type) => new()
     {
         AuthItem = new AuthenticationItem
         {
             Credentials = new AuthenticationCredentials
             {
                 Type = type, Cookie = " sid=1 ",
-                Login = new MappedAuthenticationObject { Name = "user", Value = login },
+                Login = new MappedAuthenticationObject { Name = "user", Value = "admin" },
                 Password = new MappedAuthenticationObject { Name = "pass" },
             },
-            FormUrl = " https://shop/login ", FormXpath = " //form ", RegexpOfSuccess = " Welcome ", TestUrl = test, FormDetection = BlackBoxFormDetection.Static,
+            FormUrl = " https://shop/login ", FormXpath = " //form ", RegexpOfSuccess = " Welcome ", TestUrl = " https://shop/check ", FormDetection = BlackBoxFormDetection.Static,
         },
     };
 
-    internal static ScanSettings JavaWithDynamicScan()
+    private static ScanSettings JavaWithDynamicScan()
     {
         var settings = (ScanSettings)ScanSettingsDefaults.SetDefaults(new ScanSettings());
         settings.Name = "shop";
