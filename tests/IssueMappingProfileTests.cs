@@ -1,5 +1,7 @@
 using AI.Domain.IssueTracker;
+using AI.Enterprise.Mappings.Projects;
 using AI.Enterprise.Models.Issues;
+using AutoMapper;
 using Messages.DataContracts.Enums;
 using Messages.DataContracts.Issue;
 using Xunit;
@@ -28,6 +30,10 @@ public class IssueMappingProfileTests
         Assert.Equal(ScanModuleGroupType.Blackbox, models[1].ScanModule);
         Assert.Equal([null, null, null, null, "lib 1.0"], models.Select(x => x.VulnerableComponent == null ? null : $"{x.VulnerableComponent.Component} {x.VulnerableComponent.Version}"));
     }
+
+    [Fact]
+    public void Every_member_of_the_views_is_mapped() =>
+        new MapperConfiguration(cfg => cfg.AddProfile<IssueMappingProfile>()).AssertConfigurationIsValid();
 
     [Fact]
     public void Additional_conditions_count_only_when_not_blank()
@@ -72,7 +78,7 @@ public class IssueMappingProfileTests
         Assert.Equal([null, "function", null, null], views.Select(x => x.Function));
         Assert.Equal([null, null, null, null], views.Select(x => (object?)x.VulnerableCode ?? x.BlackBox));
         Assert.Equal(("off", "on"), (views[1].VulnerableConfiguration!.ExistingValue, views[1].VulnerableConfiguration!.RecommendedValue));
-        var component = Assert.IsType<VulnerableComponentFullModel>(views[2].VulnerableComponent);
+        var component = views[2].VulnerableComponent!;
         Assert.Equal(("lib", "1.0", fingerprint.FingerprintIds), (component.Component, component.Version, component.CveIds));
         Assert.Equal(("rule", 42L, "rule"), (views[3].Type, views[3].YaraMatch!.Offset, views[3].YaraMatch!.RuleName));
         Assert.True(views[0] is { VulnerableConfiguration: null, VulnerableComponent: null, YaraMatch: null });

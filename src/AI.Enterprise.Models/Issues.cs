@@ -15,7 +15,6 @@ namespace AI.Enterprise.Models.Issues
 
     public class VulnerabilityModel
     {
-        public Guid Id { get; set; }
         public string? Type { get; set; }
         public string? VulnerableValue { get; set; }
         public ScanModuleGroupType ScanModule { get; set; }
@@ -23,8 +22,13 @@ namespace AI.Enterprise.Models.Issues
         public bool HasAdditionalConditions { get; set; }
     }
 
-    public class VulnerabilityFullModel : VulnerabilityModel
+    public class VulnerabilityFullModel
     {
+        public Guid Id { get; set; }
+        public string? Type { get; set; }
+        public string? VulnerableValue { get; set; }
+        public ScanModuleGroupType ScanModule { get; set; }
+        public VulnerableComponentFullModel? VulnerableComponent { get; set; }
         public Guid ScanResultId { get; set; }
         public string? Function { get; set; }
         public string? VulnerableExpression { get; set; }
