@@ -1,7 +1,6 @@
 using AI.Domain.IssueTracker;
 using AI.Enterprise.Mappings.Projects;
 using AI.Enterprise.Models.Issues;
-using AutoMapper;
 using Messages.DataContracts.Enums;
 using Messages.DataContracts.Issue;
 using Xunit;
@@ -33,7 +32,7 @@ public class IssueMappingProfileTests
 
     [Fact]
     public void Every_member_of_the_views_is_mapped() =>
-        new MapperConfiguration(cfg => cfg.AddProfile<IssueMappingProfile>()).AssertConfigurationIsValid();
+        With<IssueMappingProfile>().ConfigurationProvider.AssertConfigurationIsValid();
 
     [Fact]
     public void Additional_conditions_count_only_when_not_blank()
