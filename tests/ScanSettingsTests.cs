@@ -78,7 +78,8 @@ public class ScanSettingsMappingProfileTests
         Assert.Equal(("shop.sln", (JavaSettingsModel?)null, (BlackBoxSettingsModel?)null, ""), (model.DotNetSettings!.SolutionFile, model.JavaSettings, model.BlackBoxSettings, model.ReportEmailRecipients));
         Assert.Equal([ScanModuleType.Code], model.ScanModules);
         Assert.False(All.Map<ScanSettingsModel>(settings).BlackBoxSettings!.IsActive);
-        Assert.Null(All.Map<ScanSettings>(model).ReportMailSenderParameters);
+        var back = All.Map<ScanSettings>(model);
+        Assert.Equal((null, true), (back.ReportMailSenderParameters, back.ProxySettings != null));
     }
 
     [Fact]
@@ -107,6 +108,11 @@ public class ScanSettingsMappingProfileTests
         var formBack = All.Map<BlackBoxAuthentication>(new BlackBoxAuthenticationFullModel { Type = AuthType.Form, Form = form }).AuthItem!;
         var httpBack = All.Map<BlackBoxAuthentication>(new BlackBoxAuthenticationFullModel { Type = AuthType.Http, Http = http }).AuthItem!;
         var cookieBack = All.Map<BlackBoxAuthentication>(cookie).AuthItem!;
+        var noTestUrl = Login(AuthType.Http);
+        noTestUrl.AuthItem!.TestUrl = null;
+        cookie.Cookie.ValidationAddress = cookie.Cookie.ValidationTemplate = null;
+        Assert.Null(All.Map<BlackBoxAuthenticationFullModel>(noTestUrl).Http!.ValidationAddress);
+        Assert.Null(All.Map<BlackBoxAuthentication>(cookie).AuthItem!.TestUrl);
 
         Assert.Equal((AuthType.Form, "user", "admin", "https://shop/login", BlackBoxFormDetection.Static), (formBack.Credentials.Type, formBack.Credentials.Login.Name, formBack.Credentials.Login.Value, formBack.FormUrl, formBack.FormDetection));
         Assert.Equal((AuthType.Http, null, "admin", "https://shop/check"), (httpBack.Credentials.Type, httpBack.Credentials.Login.Name, httpBack.Credentials.Login.Value, httpBack.TestUrl));

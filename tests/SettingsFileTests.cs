@@ -95,12 +95,13 @@ public class AiprojSettingsFileMapperProfileTests
         var active = All.Map<ExtendedProjectSettingsModel>(file);
 
         var white = model.WhiteBoxSettings;
-        Assert.Equal((true, false, true, false, true), (white.SearchForVulnerableSourceCodeEnabled, white.PatternMatchingEnabled, white.DataFlowAnalysisEnabled, white.SearchForConfigurationFlawsEnabled, white.SearchForVulnerableComponentsEnabled));
+        Assert.Equal((true, false, true, true, false), (white.SearchForVulnerableSourceCodeEnabled, white.PatternMatchingEnabled, white.DataFlowAnalysisEnabled, white.SearchForConfigurationFlawsEnabled, white.SearchForVulnerableComponentsEnabled));
         Assert.Equal(("shop", ProgrammingLanguageGroup.Java, "-v", true, true), (model.ProjectName, model.ProgrammingLanguageGroup, model.LaunchParameters, model.UseAvailablePublicAndProtectedMethods, model.ReportAfterScan!.Enabled));
         Assert.Equal(["dev@shop", "sec@shop"], model.ReportAfterScan.EmailRecipients);
         Assert.Equal((false, "shop", "https://shop", true, "proxy"), (extended.BlackBoxSettings!.IsActive, extended.CommonSettings!.ProjectName, extended.BlackBoxSettings.Site, extended.BlackBoxSettings.ProxySettings!.IsActive, extended.BlackBoxSettings.ProxySettings.Host));
         Assert.Equal((true, "admin"), (active.BlackBoxSettings!.IsActive, active.BlackBoxSettings.Authentication!.Form!.Login));
-        Assert.True(active.CommonSettings!.WhiteBoxSettings.SearchForConfigurationFlawsEnabled);
+        Assert.True(active.CommonSettings!.WhiteBoxSettings.SearchForVulnerableComponentsEnabled);
+        Assert.Equal(ScanAppType.AutoCheck | ScanAppType.Fingerprint, All.Map<ScanSettings>(file).ScanAppType);
     }
 
     [Fact]

@@ -29,8 +29,8 @@ public static class ScanAppTypeExtensions
             {
                 ScanModuleType.Code => language.ToScanAppType(),
                 ScanModuleType.OralceJava or ScanModuleType.SecurityMisconfigurations => ScanAppType.ScaOnCore,
-                ScanModuleType.Components => ScanAppType.Configuration,
-                ScanModuleType.HiddenFileCheck => ScanAppType.Fingerprint,
+                ScanModuleType.Components => ScanAppType.Fingerprint,
+                ScanModuleType.HiddenFileCheck => ScanAppType.Configuration,
                 ScanModuleType.DynamicCodeAnalysis => ScanAppType.AutoCheck,
                 _ => ScanAppType.None
             };
@@ -56,9 +56,9 @@ public static class ScanAppTypeExtensions
             modules.Add(ScanModuleType.OralceJava);
         if (scanAppType.HasFlag(ScanAppType.AutoCheck))
             modules.Add(ScanModuleType.DynamicCodeAnalysis);
-        if (scanAppType.HasFlag(ScanAppType.Configuration))
-            modules.Add(ScanModuleType.Components);
         if (scanAppType.HasFlag(ScanAppType.Fingerprint))
+            modules.Add(ScanModuleType.Components);
+        if (scanAppType.HasFlag(ScanAppType.Configuration))
             modules.Add(ScanModuleType.HiddenFileCheck);
         return modules.ToArray();
     }

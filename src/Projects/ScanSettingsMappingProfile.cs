@@ -86,13 +86,13 @@ namespace AI.Enterprise.Mappings.Projects
                             };
                             break;
                         case AuthType.Http:
-                            // A null password becomes an empty string here too. This branch calls
-                            // Trim on the test address without a null check.
+                            // A null password becomes an empty string here too, and a null test
+                            // address stays null.
                             result.Http = new BlackBoxHttpAuthenticationModel
                             {
                                 Login = auth.AuthItem.Credentials.Login.Value,
                                 Password = auth.AuthItem.Credentials.Password.Value ?? string.Empty,
-                                ValidationAddress = auth.AuthItem.TestUrl.Trim()
+                                ValidationAddress = auth.AuthItem.TestUrl?.Trim()
                             };
                             break;
                         case AuthType.Cookie:
@@ -144,9 +144,9 @@ namespace AI.Enterprise.Mappings.Projects
                                     break;
                                 case AuthType.Cookie:
                                     // The cookie values are trimmed in this direction only. A null
-                                    // address, template or cookie throws here.
-                                    result.TestUrl = src.Cookie.ValidationAddress.Trim();
-                                    result.RegexpOfSuccess = src.Cookie.ValidationTemplate.Trim();
+                                    // address or template stays null; a null cookie throws here.
+                                    result.TestUrl = src.Cookie.ValidationAddress?.Trim();
+                                    result.RegexpOfSuccess = src.Cookie.ValidationTemplate?.Trim();
                                     result.Credentials.Cookie = src.Cookie.Cookie.Trim();
                                     break;
                             }
@@ -276,13 +276,7 @@ namespace AI.Enterprise.Mappings.Projects
                     }
                 })
                 .ReverseMap()
-                .BeforeMap((source, dest) =>
-                {
-                    if (dest == null)
-                    {
-                        dest = (ScanSettings)ScanSettingsDefaults.SetDefaults(new ScanSettings());
-                    }
-                })
+                .ConstructUsing(source => (ScanSettings)ScanSettingsDefaults.SetDefaults(new ScanSettings()))
                 .ForMember(dest => dest.ScanAppType, opt => opt.MapFrom(src => src.ScanModules.ToScanAppType(src.ProgrammingLanguage)))
                 .ForMember(dest => dest.UsePmAnalysis, opt => opt.MapFrom((src, dest) =>
                 {

@@ -22,11 +22,11 @@ internal class WhiteBoxSettingsResolver : IValueResolver<AiprojSettingsFile, Pro
 		{
 			whiteBoxSettingsModel.SearchForVulnerableSourceCodeEnabled = source.ScanModules.Contains(AI.Domain.ScanSettings.Enums.ScanModuleType.Code);
 			whiteBoxSettingsModel.PatternMatchingEnabled = source.ScanModules.Contains(AI.Domain.ScanSettings.Enums.ScanModuleType.SecurityMisconfigurations);
-			// Modules map exactly as written here: OralceJava to data flow, Components to
-			// configuration flaws and HiddenFileCheck to vulnerable components.
+			// Modules map exactly as written here: OralceJava to data flow, HiddenFileCheck to
+			// configuration flaws and Components to vulnerable components.
 			whiteBoxSettingsModel.DataFlowAnalysisEnabled = source.ScanModules.Contains(AI.Domain.ScanSettings.Enums.ScanModuleType.OralceJava);
-			whiteBoxSettingsModel.SearchForConfigurationFlawsEnabled = source.ScanModules.Contains(AI.Domain.ScanSettings.Enums.ScanModuleType.Components);
-			whiteBoxSettingsModel.SearchForVulnerableComponentsEnabled = source.ScanModules.Contains(AI.Domain.ScanSettings.Enums.ScanModuleType.HiddenFileCheck);
+			whiteBoxSettingsModel.SearchForConfigurationFlawsEnabled = source.ScanModules.Contains(AI.Domain.ScanSettings.Enums.ScanModuleType.HiddenFileCheck);
+			whiteBoxSettingsModel.SearchForVulnerableComponentsEnabled = source.ScanModules.Contains(AI.Domain.ScanSettings.Enums.ScanModuleType.Components);
 		}
 		return whiteBoxSettingsModel;
 	}
