@@ -139,7 +139,7 @@ public class AuthProviderSettingsMappingProfileTests
     ];
 
     private static readonly string[] NameIdFormats =
-        ["unspecified", "persistent", "transient", "emailAddress"];
+        ["1.1:nameid-format:unspecified", "2.0:nameid-format:persistent", "2.0:nameid-format:transient", "1.1:nameid-format:emailAddress"];
 
     private static AuthProviderConfigurationSettings Stored(AuthProviderScheme scheme, object settings) =>
         new() { Id = Guid.NewGuid(), Name = scheme.ToString(), Scheme = scheme, Enabled = true, Settings = settings };
@@ -154,7 +154,7 @@ public class AuthProviderSettingsMappingProfileTests
             Stored(AuthProviderScheme.Saml2, new Saml2ConfigurationSettings
             {
                 EntityId = "corp", SigningCertificateFile = certificate, SignatureAlgorithm = Algorithms[1],
-                NameIdPolicy = "urn:oasis:names:tc:SAML:2.0:nameid-format:emailAddress",
+                NameIdPolicy = "urn:oasis:names:tc:SAML:1.1:nameid-format:emailAddress",
             }),
             Stored(AuthProviderScheme.OpenId, new OpenIdConfigurationSettings { ClientId = "app", ResponseMode = "form_post", ResponseType = "code id_token" }),
         ];
@@ -170,7 +170,7 @@ public class AuthProviderSettingsMappingProfileTests
         Assert.Equal((OpenIdResponseMode.FormPost, OpenIdResponseType.CodeIdToken), (models[2].OpenIdSettings!.ResponseMode, models[2].OpenIdSettings!.ResponseType));
         Assert.Equal(stored.Select(x => (x.Name, x.Scheme, x.Enabled)), back.Select(x => (x.Name, x.Scheme, x.Enabled)));
         Assert.Equal("ldap.corp", ((LdapConfigurationSettings)back[0].Settings!).Host);
-        Assert.Equal((Algorithms[1], "urn:oasis:names:tc:SAML:2.0:nameid-format:emailAddress"),
+        Assert.Equal((Algorithms[1], "urn:oasis:names:tc:SAML:1.1:nameid-format:emailAddress"),
             (((Saml2ConfigurationSettings)back[1].Settings!).SignatureAlgorithm, ((Saml2ConfigurationSettings)back[1].Settings!).NameIdPolicy));
         Assert.Equal(("form_post", "code id_token"), (((OpenIdConfigurationSettings)back[2].Settings!).ResponseMode, ((OpenIdConfigurationSettings)back[2].Settings!).ResponseType));
     }
@@ -194,7 +194,7 @@ public class AuthProviderSettingsMappingProfileTests
     [Fact]
     public void Saml2_certificates_go_through_base64_and_null_stays_null()
     {
-        var stored = new Saml2ConfigurationSettings { SigningCertificateFile = "AQID", NameIdPolicy = "urn:oasis:names:tc:SAML:2.0:nameid-format:unspecified" };
+        var stored = new Saml2ConfigurationSettings { SigningCertificateFile = "AQID", NameIdPolicy = "urn:oasis:names:tc:SAML:1.1:nameid-format:unspecified" };
 
         var settings = All.Map<Saml2Settings>(stored);
         var back = All.Map<Saml2ConfigurationSettings>(settings);
@@ -213,7 +213,7 @@ public class AuthProviderSettingsMappingProfileTests
         {
             var stored = new Saml2ConfigurationSettings
             {
-                SignatureAlgorithm = Algorithms[i], NameIdPolicy = "urn:oasis:names:tc:SAML:2.0:nameid-format:" + NameIdFormats[i],
+                SignatureAlgorithm = Algorithms[i], NameIdPolicy = "urn:oasis:names:tc:SAML:" + NameIdFormats[i],
             };
 
             var model = All.Map<Saml2SettingsModel>(stored);
@@ -224,7 +224,7 @@ public class AuthProviderSettingsMappingProfileTests
         }
 
         Throws<ArgumentOutOfRangeException>(() => All.Map<Saml2Settings>(new Saml2ConfigurationSettings { SignatureAlgorithm = "rsa-md5", NameIdPolicy = "urn:oasis:names:tc:SAML:2.0:nameid-format:transient" }));
-        Throws<ArgumentOutOfRangeException>(() => All.Map<Saml2SettingsModel>(new Saml2ConfigurationSettings { NameIdPolicy = "urn:oasis:names:tc:SAML:2.0:nameid-format:emailaddress" }));
+        Throws<ArgumentOutOfRangeException>(() => All.Map<Saml2SettingsModel>(new Saml2ConfigurationSettings { NameIdPolicy = "urn:oasis:names:tc:SAML:1.1:nameid-format:emailaddress" }));
         Throws<ArgumentOutOfRangeException>(() => All.Map<OpenIdSettings>(new OpenIdConfigurationSettings { ResponseMode = "query", ResponseType = "token" }));
     }
 }

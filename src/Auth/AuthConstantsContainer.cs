@@ -41,22 +41,22 @@ internal static class AuthConstantsContainer
     /// </summary>
     private static readonly Dictionary<Saml2NameIdPolicy, string> _nameIdPolicyToString = new()
                                                                                           {
-                                                                                              { Saml2NameIdPolicy.Unspecified, "urn:oasis:names:tc:SAML:2.0:nameid-format:unspecified" },
+                                                                                              { Saml2NameIdPolicy.Unspecified, "urn:oasis:names:tc:SAML:1.1:nameid-format:unspecified" },
                                                                                               { Saml2NameIdPolicy.Persistent, "urn:oasis:names:tc:SAML:2.0:nameid-format:persistent" },
                                                                                               { Saml2NameIdPolicy.Transient, "urn:oasis:names:tc:SAML:2.0:nameid-format:transient" },
-                                                                                              { Saml2NameIdPolicy.EmailAddress, "urn:oasis:names:tc:SAML:2.0:nameid-format:emailAddress" }
+                                                                                              { Saml2NameIdPolicy.EmailAddress, "urn:oasis:names:tc:SAML:1.1:nameid-format:emailAddress" }
                                                                                           };
 
     /// <summary>
-    /// Lookup is case-sensitive, so urn:oasis:names:tc:SAML:2.0:nameid-format:emailaddress written
+    /// Lookup is case-sensitive, so urn:oasis:names:tc:SAML:1.1:nameid-format:emailaddress written
     /// in lowercase would not match the emailAddress key and would throw.
     /// </summary>
     private static readonly Dictionary<string, Saml2NameIdPolicy> _nameIdPolicyToEnum = new()
                                                                                         {
-                                                                                            { "urn:oasis:names:tc:SAML:2.0:nameid-format:unspecified", Saml2NameIdPolicy.Unspecified },
+                                                                                            { "urn:oasis:names:tc:SAML:1.1:nameid-format:unspecified", Saml2NameIdPolicy.Unspecified },
                                                                                             { "urn:oasis:names:tc:SAML:2.0:nameid-format:persistent", Saml2NameIdPolicy.Persistent },
                                                                                             { "urn:oasis:names:tc:SAML:2.0:nameid-format:transient", Saml2NameIdPolicy.Transient },
-                                                                                            { "urn:oasis:names:tc:SAML:2.0:nameid-format:emailAddress", Saml2NameIdPolicy.EmailAddress }
+                                                                                            { "urn:oasis:names:tc:SAML:1.1:nameid-format:emailAddress", Saml2NameIdPolicy.EmailAddress }
                                                                                         };
 
     /// <summary>
