@@ -32,7 +32,7 @@ namespace AI.Enterprise.Mappings
                 .ForMember(x => x.ElasticSearch, opt => opt.Ignore())
                 .ConstructUsing((p, _) =>
                 {
-                    var loggerSettings = new LogSettings { };
+                    var logSettings = new LogSettings { };
                     // A level with no entry in the dictionary throws instead of falling back to a
                     // default.
                     if (!_logLevelMapContractsToEnterprise
@@ -40,7 +40,7 @@ namespace AI.Enterprise.Mappings
                     {
                         throw new ArgumentOutOfRangeException();
                     }
-                    loggerSettings.Level = logLevel;
+                    logSettings.Level = logLevel;
                     if (!p.Targets.IsEmpty())
                     {
                         // Each target is matched by its runtime type, and each match overwrites
@@ -51,7 +51,7 @@ namespace AI.Enterprise.Mappings
                             SplunkSettings? splunk = target as SplunkSettings;
                             if (splunk != null)
                             {
-                                loggerSettings.Splunk = new SplunkTarget
+                                logSettings.Splunk = new SplunkTarget
                                 {                                    
                                     Host = splunk.Host,
                                     Port = splunk.Port,
@@ -65,7 +65,7 @@ namespace AI.Enterprise.Mappings
                             ElasticSearchSettings? elasticSearch = target as ElasticSearchSettings;
                             if (elasticSearch != null)
                             {
-                                loggerSettings.ElasticSearch = new ElasticSearchTarget
+                                logSettings.ElasticSearch = new ElasticSearchTarget
                                 {
                                     Host = elasticSearch.Host,
                                     Port = elasticSearch.Port,
@@ -75,7 +75,7 @@ namespace AI.Enterprise.Mappings
                             }
                         }
                     }
-                    return loggerSettings;
+                    return logSettings;
                 });
 
             // Rebuilds the list of targets from the two slots. Splunk is added first and
@@ -85,7 +85,7 @@ namespace AI.Enterprise.Mappings
                 .ForMember(x => x.Targets, opt => opt.Ignore())
                 .ConstructUsing((p, _) =>
                 {
-                    var logSettings = new LoggerSettings { };
+                    var loggerSettings = new LoggerSettings { };
                     // This direction uses the inverted dictionary, which keeps the translation
                     // symmetric with the opposite map.
                     if (!_logLevelMapContractsFromEnterprise
@@ -93,10 +93,10 @@ namespace AI.Enterprise.Mappings
                     {
                         throw new ArgumentOutOfRangeException();
                     }
-                    logSettings.Level = logLevel;
+                    loggerSettings.Level = logLevel;
                     if (p.Splunk != null)
                     {
-                        logSettings.Targets.Add(new SplunkSettings
+                        loggerSettings.Targets.Add(new SplunkSettings
                         {
                             Host = p.Splunk.Host,
                             Port = p.Splunk.Port,
@@ -106,7 +106,7 @@ namespace AI.Enterprise.Mappings
                     }
                     if (p.ElasticSearch != null)
                     {
-                        logSettings.Targets.Add(new ElasticSearchSettings
+                        loggerSettings.Targets.Add(new ElasticSearchSettings
                         {
                             Host = p.ElasticSearch.Host,
                             Port = p.ElasticSearch.Port,
@@ -114,7 +114,7 @@ namespace AI.Enterprise.Mappings
                             IsStructured = p.ElasticSearch.IsStructured
                         });
                     }
-                    return logSettings;
+                    return loggerSettings;
                 });
 
             // Does the same as the map above, but starts from the API model instead of the domain
@@ -123,16 +123,16 @@ namespace AI.Enterprise.Mappings
                 .ForMember(x => x.Targets, opt => opt.Ignore())
                 .ConstructUsing((p, _) =>
                 {
-                    var logSettings = new LoggerSettings { };
+                    var loggerSettings = new LoggerSettings { };
                     if (!_logLevelMapContractsFromEnterprise
                         .TryGetValue(p.Level, out var logLevel))
                     {
                         throw new ArgumentOutOfRangeException();
                     }
-                    logSettings.Level = logLevel;
+                    loggerSettings.Level = logLevel;
                     if (p.Splunk != null)
                     {
-                        logSettings.Targets.Add(new SplunkSettings
+                        loggerSettings.Targets.Add(new SplunkSettings
                         {
                             Host = p.Splunk.Host,
                             Port = p.Splunk.Port,
@@ -142,7 +142,7 @@ namespace AI.Enterprise.Mappings
                     }
                     if (p.ElasticSearch != null)
                     {
-                        logSettings.Targets.Add(new ElasticSearchSettings
+                        loggerSettings.Targets.Add(new ElasticSearchSettings
                         {
                             Host = p.ElasticSearch.Host,
                             Port = p.ElasticSearch.Port,
@@ -150,7 +150,7 @@ namespace AI.Enterprise.Mappings
                             IsStructured = p.ElasticSearch.IsStructured
                         });
                     }
-                    return logSettings;
+                    return loggerSettings;
                 });
             // Maps a target object to its scope. Any target type other than the two listed throws,
             // and the message gives the type name.

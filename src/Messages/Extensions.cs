@@ -46,13 +46,13 @@ public static class ScanAppTypeExtensions
     public static ScanModuleType[] FromScanAppType(this ScanAppType scanAppType, ProgrammingLanguage language, bool useTaintAnalysis, bool usePmAnalysis)
     {
         var modules = new List<ScanModuleType>();
-        var isCoreLanguage = language.ToScanAppType() == ScanAppType.ScaOnCore;
+        var isJavaPackageLanguage = language.ToScanAppType() == ScanAppType.ScaOnCore;
         var hasCore = scanAppType.HasFlag(ScanAppType.ScaOnCore);
-        if (isCoreLanguage ? hasCore && useTaintAnalysis : scanAppType.HasFlag(ScanAppType.SourceCode))
+        if (isJavaPackageLanguage ? hasCore && useTaintAnalysis : scanAppType.HasFlag(ScanAppType.SourceCode))
             modules.Add(ScanModuleType.Code);
         if (hasCore && usePmAnalysis)
             modules.Add(ScanModuleType.SecurityMisconfigurations);
-        if (!isCoreLanguage && hasCore && useTaintAnalysis)
+        if (!isJavaPackageLanguage && hasCore && useTaintAnalysis)
             modules.Add(ScanModuleType.OralceJava);
         if (scanAppType.HasFlag(ScanAppType.AutoCheck))
             modules.Add(ScanModuleType.DynamicCodeAnalysis);

@@ -55,11 +55,11 @@ internal class FileToScanSettingsConverter : ITypeConverter<AiprojSettingsFile, 
 		dest.UseCustomPmRules = source.UseCustomPmRules;
 		dest.ProjectType = source.DotNetSettings?.ProjectType ?? dest.ProjectType;
 		dest.SolutionFile = source.DotNetSettings?.SolutionFile ?? dest.SolutionFile;
-		bool flag = source.ProgrammingLanguage.ToScanAppType() == Messages.DataContracts.Enums.ScanAppType.TaintAnalysis;
+		bool isJavaPackageLanguage = source.ProgrammingLanguage.ToScanAppType() == Messages.DataContracts.Enums.ScanAppType.TaintAnalysis;
 		// Taint analysis needs the TaintAnalysis flag on dest.Common.ScanAppType plus a module
 		// that depends on the language. That module is Code when the language group itself maps to
 		// TaintAnalysis, and OralceJava otherwise.
-		dest.PmTaint.UseTaintAnalysis = dest.Common.ScanAppType.HasFlag(Messages.DataContracts.Enums.ScanAppType.TaintAnalysis) && ((flag && source.ScanModules.Contains(AI.Domain.ScanSettings.Enums.ScanModuleType.Code)) || (!flag && source.ScanModules.Contains(AI.Domain.ScanSettings.Enums.ScanModuleType.OralceJava)));
+		dest.PmTaint.UseTaintAnalysis = dest.Common.ScanAppType.HasFlag(Messages.DataContracts.Enums.ScanAppType.TaintAnalysis) && ((isJavaPackageLanguage && source.ScanModules.Contains(AI.Domain.ScanSettings.Enums.ScanModuleType.Code)) || (!isJavaPackageLanguage && source.ScanModules.Contains(AI.Domain.ScanSettings.Enums.ScanModuleType.OralceJava)));
 		// Pattern matching is on when SecurityMisconfigurations is listed and the same
 		// TaintAnalysis flag is set.
 		dest.PmTaint.UsePmAnalysis = source.ScanModules.Contains(AI.Domain.ScanSettings.Enums.ScanModuleType.SecurityMisconfigurations) && dest.Common.ScanAppType.HasFlag(Messages.DataContracts.Enums.ScanAppType.TaintAnalysis);
@@ -76,7 +76,7 @@ internal class FileToScanSettingsConverter : ITypeConverter<AiprojSettingsFile, 
 			dest.SslCheck = source.BlackBoxSettings.SslCheck;
 			dest.Level = source.BlackBoxSettings.Level;
 			dest.ScanScope = source.BlackBoxSettings.ScanScope;
-			dest.CustomHeaders = source.BlackBoxSettings.AdditionalHttpHeaders?.Select((AI.Domain.SettingsFile.HttpHeader x) => new string[2] { x.Key, x.Value }).ToList();
+			dest.CustomHeaders = source.BlackBoxSettings.AdditionalHttpHeaders?.Select(x => new string[2] { x.Key, x.Value }).ToList();
 			dest.Authentication = context.Mapper.Map<BlackBoxAuthentication>(source.BlackBoxSettings.Authentication);
 			dest.RunAutocheckAfterScan = source.BlackBoxSettings.RunAutocheckAfterScan;
 			dest.ProxySettings = context.Mapper.Map<BlackBoxProxySettings>(source.BlackBoxSettings.ProxySettings);
