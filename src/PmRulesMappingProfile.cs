@@ -36,7 +36,7 @@ namespace AI.Enterprise.Mappings
                 .ForMember(x => x.ProgrammingLanguages, opt => opt.MapFrom(x => MapArrayToEnum(x.ProgrammingLanguages)))
                 .ForMember(
                 x => x.ModifiedByUserId,
-                opt => opt.MapFrom(x => x.ModifiedBy == null ? (Guid?)null : (Guid?)x.ModifiedBy.Id))
+                opt => opt.MapFrom(x => x.ModifiedBy == null ? (Guid?)null : x.ModifiedBy.Id))
                 .ForMember(x => x.IsReadOnly, opt => opt.Ignore())
                 .ReverseMap()
                 .ForMember(

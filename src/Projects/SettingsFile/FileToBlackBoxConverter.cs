@@ -40,7 +40,7 @@ internal class FileToBlackBoxConverter : ITypeConverter<AiprojSettingsFile, Blac
 			ScanScope = source.BlackBoxSettings.ScanScope,
 			Authentication = context.Mapper.Map<BlackBoxAuthenticationFullModel>(source.BlackBoxSettings.Authentication),
 			ProxySettings = context.Mapper.Map<BlackBoxProxySettingsModel>(source.BlackBoxSettings.ProxySettings),
-			AdditionalHttpHeaders = source?.BlackBoxSettings?.AdditionalHttpHeaders?.Select((AI.Domain.SettingsFile.HttpHeader x) => new HttpHeaderModel
+			AdditionalHttpHeaders = source?.BlackBoxSettings?.AdditionalHttpHeaders?.Select(x => new HttpHeaderModel
 			{
 				Key = x.Key,
 				Value = x.Value

@@ -78,7 +78,7 @@ internal class ScanSettingsToFileConverter : ITypeConverter<ScanSettings, Aiproj
 				SslCheck = source.SslCheck,
 				Level = source.Level,
 				ScanScope = source.ScanScope,
-				AdditionalHttpHeaders = source.CustomHeaders?.Select((string[] p) => new AI.Domain.SettingsFile.HttpHeader
+				AdditionalHttpHeaders = source.CustomHeaders?.Select(p => new AI.Domain.SettingsFile.HttpHeader
 				{
 					Key = p[0],
 					Value = p[1]

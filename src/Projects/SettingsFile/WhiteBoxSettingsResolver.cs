@@ -5,7 +5,6 @@
  */
 using System;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using AI.Domain.SettingsFile;
 using AI.Enterprise.Models.ProjectWizard;
 using AI.Enterprise.Models.ProjectWizard.ProjectSettingsModelItems;
